@@ -118,15 +118,15 @@ namespace PelvaLix.Tests
 			var hit = new RayTraceInfo
 			{
 				target = new Vector3(-0.8f, 0.6f, 1.3f), normal = new Vector3(0, 0, 1), material = ground, userdata = 9, tessellate = true,
-				n0 = new Vector3(0, 1, 0), n1 = new Vector3(1, 0, 0), n2 = new Vector3(0, 0, 1), u = 0.25f, v = 0.25f,
+				n0 = new Vector3(0, 1, 0), n1 = new Vector3(1, 0, 0), n2 = new Vector3(0, 0, 1), u = 0.25f, v = 0.5f,
 				worldMatrix = new Matrix4x4 { m20 = -1, m11 = 1, m02 = 1, m03 = 5, m33 = 1 },
 			};
 			CX_WheelSetRayTraceRes(wheel, true, ref hit);
 			CX_WheelGetPatch(wheel, out _, out _, out _, out Vector3 nrm);
-			float s = 1 / (float)Math.Sqrt(1.5);
-			Assert.Equal(0.5f * s, nrm.x, 5);
+			float s = 1 / (float)Math.Sqrt(6);
+			Assert.Equal(2 * s, nrm.x, 5);
 			Assert.Equal(s, nrm.y, 5);
-			Assert.Equal(-0.5f * s, nrm.z, 5);
+			Assert.Equal(-s, nrm.z, 5);
 			Assert.Equal(ground, CX_WheelGetPatchMaterial(wheel));
 			Assert.True(CX_WheelGetUserData(wheel, out int user));
 			Assert.Equal(9, user);

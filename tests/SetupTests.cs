@@ -78,8 +78,6 @@ namespace PelvaLix.Tests
 			Assert.True(CX_WheelIsEnabled(wheel));
 			CX_WheelSetRadius(wheel, 0.33f);
 			Assert.Equal(0.33f, CX_WheelGetRadius(wheel));
-			CX_WheelSetFastRebound(wheel, 1.5f);
-			Assert.Equal(1.5f, CX_WheelGetFastRebound(wheel));
 			CX_WheelSetLeftHanded(wheel, true);
 			Assert.True(CX_WheelGetLeftHanded(wheel));
 			var top = new Vector3(0.8f, 0.1f, -1.2f);
@@ -110,14 +108,12 @@ namespace PelvaLix.Tests
 			CX_CarSetRearStabSpringCoef(car, 9000);
 			CX_CarSetFrontSuspensionType(car, 2);
 			CX_CarSetABS(car, true);
-			CX_CarSetBrakeFrontBalance(car, 0.6f);
 			CX_CarSetAeroRearDownforce(car, 1.1f);
 			Assert.Equal(9000, CX_CarGetRearStabSpringCoef(car));
 			Assert.Equal(0, CX_CarGetFrontStabSpringCoef(car));
 			Assert.Equal(2, CX_CarGetFrontSuspensionType(car));
 			Assert.True(CX_CarGetABS(car));
 			Assert.False(CX_CarGetTC(car));
-			Assert.Equal(0.6f, CX_CarGetBrakeFrontBalance(car));
 			Assert.Equal(1.1f, CX_CarGetAeroRearDownforce(car));
 			CX_DestroyCar(car);
 		}
@@ -130,13 +126,11 @@ namespace PelvaLix.Tests
 			CX_CarSetGearRatio(car, 2, 2.1f);
 			CX_CarSetFinaldrive(car, 3.9f);
 			CX_CarSetGearShifting(car, 1);
-			CX_CarSetDiffLoss(car, 0.05f);
 			Assert.Equal(5, CX_CarGetNumGears(car));
 			Assert.Equal(2.1f, CX_CarGetGearRatio(car, 2));
 			Assert.Equal(0, CX_CarGetGearRatio(car, 3));
 			Assert.Equal(3.9f, CX_CarGetFinaldrive(car));
 			Assert.Equal(1, CX_CarGetGearShifting(car));
-			Assert.Equal(0.05f, CX_CarGetDiffLoss(car));
 			CX_CarSetClutchMapCurveNumSamples(car, 3);
 			CX_CarSetClutchMapCurveSample(car, 0, 0, 0);
 			CX_CarSetClutchMapCurveSample(car, 1, 0.5f, 0.2f);

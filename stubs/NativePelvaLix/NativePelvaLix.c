@@ -11,10 +11,12 @@
  * second; in gear with the clutch engaged at all, it follows the wheels.
  *
  * Left out: there is no tyre model, so slip angles and ratios, skid, smoke, lateral tyre forces,
- * aligning moments and the tyre deformation vectors read zero or false; the car moves along its
- * forward axis and turns about its up axis only, on no terrain but the ray casts it is given. Damping,
- * stabilisers, the differential, downforce, ABS, TC, the disp map, the align plane, extended and drift
- * modes, joints and threads are kept and read back but change nothing. */
+ * aligning moments and the tyre deformation vectors read zero or false. The car moves along its
+ * forward axis and turns about its up axis only, whether or not its wheels touch the ground; ground
+ * contact gives only the wheels' spring lengths and vertical forces. Settings that the model has no
+ * use for (camber, caster, tyre pressure, damping, stabilisers, the differential, downforce, ABS, TC,
+ * the disp map, the align plane, extended and drift modes, joint iterations, threads and the int
+ * parameters) are kept and read back but change nothing. */
 #include <math.h>
 #include <stdlib.h>
 
@@ -43,7 +45,7 @@ typedef struct {
 } RayTraceInfo;
 #pragma pack(pop)
 
-#define FIELD(t, n) t n;
+#define FIELD(T, t, n) t n;
 #define ACCESS(T, t, n) void CX_##T##Set##n(T *p, t v) { p->n = v; } t CX_##T##Get##n(T *p) { return p->n; }
 #define READ(T, t, n, e) t CX_##T##Get##n(T *p) { return e; }
 
@@ -128,8 +130,7 @@ int CX_GetThreadsNum(void) { return threadsNum; }
 // Materials
 #define MATERIAL_FIELDS(X) X(Material, int, Type) X(Material, float, FrictionMultiplier) X(Material, float, WheelRollFric) \
 	X(Material, float, BumpMin) X(Material, float, BumpMax) X(Material, float, BumpScale)
-#define MFIELD(T, t, n) FIELD(t, n)
-typedef struct { MATERIAL_FIELDS(MFIELD) } Material;
+typedef struct { MATERIAL_FIELDS(FIELD) } Material;
 MATERIAL_FIELDS(ACCESS)
 Material *CX_CreateMaterial(void) { Material *m = calloc(1, sizeof(Material)); m->FrictionMultiplier = 1; return m; }
 void CX_DestroyMaterial(Material *m) { free(m); }
@@ -157,7 +158,7 @@ void CX_DestroyMaterial(Material *m) { free(m); }
 
 struct Car;
 typedef struct Wheel {
-	WHEEL_FIELDS(MFIELD)
+	WHEEL_FIELDS(FIELD)
 	struct Car *car; int idx; BOOL enabled, hit;
 	V3 topPos, cnt, nrm, left, right, lpos; Q lrot; M4 local, world;
 	float dist, w; void *material; int userdata; V3 longForce, vertForce;
@@ -165,7 +166,7 @@ typedef struct Wheel {
 /* Front, Rear, Rear1 and Rear2: the wheel ids, tyre, stabiliser and suspension of each. */
 typedef struct { int l, r, tyre, suspension; float width, profile, stab; } Axle;
 typedef struct Car {
-	CAR_FIELDS(MFIELD)
+	CAR_FIELDS(FIELD)
 	Wheel wheels[MAX_WHEELS]; Axle axles[4]; float ratios[MAX_GEARS], maxTq, maxTqRpm;
 	Curve clutch, torque; RigidBodyDesc rb; Plane alignPlane; BOOL usePlane; TrailerJoint trailer;
 	int gear, pending; BOOL shifting; float shiftLeft;
@@ -207,7 +208,7 @@ static Axle *axle_of(Wheel *w)
 	for (i = 0; i < 4; i++) if (w->car->axles[i].l == w->idx || w->car->axles[i].r == w->idx) return &w->car->axles[i];
 	return NULL;
 }
-/* The mean of an axle's two top positions, or NULL where the axle holds no wheels. */
+/* The mean of an axle's two top positions; 0 where the axle holds no wheels. */
 static int axle_centre(Car *c, int i, V3 *out)
 {
 	Axle *a = &c->axles[i];
@@ -392,7 +393,6 @@ static void car_step(Car *c, float h)
 	int i, n = 0, g;
 	if (c->shifting && (c->shiftLeft -= h) <= 0) CX_CarSetGear(c, c->pending);
 	g = c->shifting ? 0 : c->gear;
-	if (!c->Ignition) c->RPM = 0;
 	if (c->Ignition && c->Starter > 0 && c->RPM < c->StarterMaxRPM) c->RPM = c->StarterMaxRPM;
 	if (!CX_CarIsEngineWorks(c)) c->RPM = 0;
 	else if (c->RPM < c->EngineIdleRPM) c->RPM = c->EngineIdleRPM;
