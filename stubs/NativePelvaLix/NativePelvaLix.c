@@ -384,6 +384,7 @@ static float drive_force(Car *c, float tq, int g)
 static float wheels_rpm(Car *c, float v, int g) { float r = wheel_radius(c); return r > 0 ? fabsf(v * gear_ratio(c, g) / r) * 30 / (float)M_PI : 0; }
 static float drag(Car *c, float v) { return 0.5f * 1.225f * c->AeroCx * c->AeroSx * v * v; }
 
+static void roll_wheel(Wheel *w, float dt) { w->RollAngle = fmodf(w->RollAngle + w->w * dt / DEG, 360); }
 static void car_step(Car *c, float h)
 {
 	RigidBodyDesc *b = &c->rb;
@@ -420,7 +421,7 @@ static void car_step(Car *c, float h)
 		Wheel *w = &c->wheels[i];
 		if (!w->enabled) continue;
 		w->w = w->Radius > 0 ? v2 / w->Radius : 0;
-		w->RollAngle = fmodf(w->RollAngle + w->w * h / DEG, 360);
+		roll_wheel(w, h);
 		w->longForce = scale(fwd, flong);
 		w->vertForce = w->hit ? scale(w->nrm, w->SpringCoef * (w->MaxSpringLen - spring_len(w))) : v3(0, 0, 0);
 	}
@@ -457,7 +458,7 @@ void CX_UpdateWheels(float dt)
 {
 	Car *c; int i;
 	for (c = cars; c; c = c->next)
-		for (i = 0; i < MAX_WHEELS; i++) c->wheels[i].RollAngle = fmodf(c->wheels[i].RollAngle + c->wheels[i].w * dt / DEG, 360);
+		for (i = 0; i < MAX_WHEELS; i++) roll_wheel(&c->wheels[i], dt);
 }
 READ(Wheel, float, W, p->w) READ(Wheel, float, W0, p->w)
 void CX_WheelGetLongForce(Wheel *w, V3 *f) { *f = w->longForce; }
