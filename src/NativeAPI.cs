@@ -19,13 +19,13 @@ namespace PelvaLix.Internal
 
 		//---------------------------------------------------------------------------
 		// Общие методы движка
-		[DllImport(pluginName)]
-		public static extern int CX_GetMaxNumberOfWheels();
 		/// <summary>
 		/// The CX_GetMaxNumber* queries report the native fixed capacities. Wheel indices, gear
 		/// numbers and curve sample counts passed in later calls are expected to stay within these
 		/// limits.
 		/// </summary>
+		[DllImport(pluginName)]
+		public static extern int CX_GetMaxNumberOfWheels();
 		[DllImport(pluginName)]
 		public static extern int CX_GetMaxNumberOfGears();
 		[DllImport(pluginName)]
@@ -513,13 +513,13 @@ namespace PelvaLix.Internal
 		// Угол поворота руля
 		[DllImport(pluginName)]
 		public static extern void CX_CarSetSteerAngle(System.IntPtr p, float ang);
+		[DllImport(pluginName)]
+		public static extern float CX_CarGetSteerAngle(System.IntPtr p);
+		// Руление с ассистентом
 		/// <summary>
 		/// Absolute steering bypasses the assistant. The assistant version takes dt, so it smooths
 		/// the input over time and should be called once per step.
 		/// </summary>
-		[DllImport(pluginName)]
-		public static extern float CX_CarGetSteerAngle(System.IntPtr p);
-		// Руление с ассистентом
 		[DllImport(pluginName)]
 		public static extern void CX_CarSteerAssistent(System.IntPtr p, float steer, float frontLock, float dt);
 		// Руление без ассистента
