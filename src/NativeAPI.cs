@@ -170,8 +170,8 @@ namespace PelvaLix.Internal
 		[DllImport(pluginName)]
 		public static extern float CX_WheelGetRadius(System.IntPtr p);
 		/// <summary>
-		/// Width has no setter here. It is read back, and the tyre width set through the car's tyre
-		/// type calls is the likely source.
+		/// Width has no setter here. It reads back the tyre width that the car's tyre type call set
+		/// for the wheel's axle.
 		/// </summary>
 		[DllImport(pluginName)]
 		public static extern float CX_WheelGetWidth(System.IntPtr p);
